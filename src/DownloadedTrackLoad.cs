@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DownloadedTrackLoad : MonoBehaviour {
+	public static int PistaAtualID = 0;
+}

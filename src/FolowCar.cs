@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class FolowCar : MonoBehaviour {
+	public int cameran = 0;
+}

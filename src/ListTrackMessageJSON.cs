@@ -1,0 +1,5 @@
+using System.Collections;
+
+public class ListTrackMessageJSON : MessageJSON {
+	public ArrayList listTracks = new ArrayList();
+}

@@ -1,0 +1,4 @@
+public class SpecialOfferInfo {
+	public string idSpecialOffer;
+	public string description;
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+public class SpecialOfferMessageJSON : MessageJSON {
+	public List<SpecialOfferInfo> listSpecialOffers = new List<SpecialOfferInfo>();
+	
+	public new string ToString() {
+		string offers = base.ToString();
+		foreach(SpecialOfferInfo offer in listSpecialOffers)
+			offers += "; offer " + offer.idSpecialOffer + " = " + offer.description;
+		return offers;
+	}
+}
