@@ -1,6 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +15,8 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	readonly string prefs = Path.GetTempFileName();
+	protected GameServer server;
+	TcpListener raw;
 
 	protected GameTest()
 	{
@@ -26,8 +32,62 @@ public abstract class GameTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		server?.Dispose();
+		raw?.Stop();
+		Environment.SetEnvironmentVariable("WWW_SERVER", null);
 		Host.Reset(prefs);
 		File.Delete(prefs);
+	}
+
+	/// <summary>The game server stand-in in-process on a free port, the game pointed at it.</summary>
+	protected GameServer StartServer(string dataFile = "server-data.json")
+	{
+		int port = FreePort();
+		server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, dataFile));
+		Environment.SetEnvironmentVariable("WWW_SERVER", "http://127.0.0.1:" + port);
+		return server;
+	}
+
+	/// <summary>A server that answers every request with the given raw reply, or never when null.</summary>
+	protected void StartRawServer(string reply)
+	{
+		raw = new TcpListener(IPAddress.Loopback, 0);
+		raw.Start();
+		Environment.SetEnvironmentVariable("WWW_SERVER", "http://127.0.0.1:" + ((IPEndPoint)raw.LocalEndpoint).Port);
+		new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					Socket s = raw.AcceptSocket();
+					s.Receive(new byte[65536]);
+					if (reply != null) { s.Send(System.Text.Encoding.ASCII.GetBytes(reply)); s.Close(); }
+				}
+			}
+			catch (Exception) { }
+		}) { IsBackground = true }.Start();
+	}
+
+	static int FreePort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	/// <summary>Runs frames, a little real time apart, until done: the replies come in meanwhile.</summary>
+	protected static void Until(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
+			Host.Frame();
+			Thread.Sleep(2);
+		}
 	}
 
 	/// <summary>Builds the scene and runs its first frame (Awake, Start, Update).</summary>
