@@ -75,7 +75,9 @@ public static class Program
 		if (g.GetComponent<UITextField>()) g.GetComponent<UITextField>().Text = value;
 	}
 
-	/// <summary>The current panels, the texts shown and the coins.</summary>
+	static readonly string[] shown = { "botaoRace", "lockedText", "next", "prev", "ouro", "prata", "bronze", "botaoEdit", "botaoCreate", "lockAdvanced", "lockPro" };
+
+	/// <summary>The current panels, the texts, sliders and buttons shown, the preview and the coins.</summary>
 	static Dictionary<string, string> Snapshot()
 	{
 		var state = new Dictionary<string, string>();
@@ -86,6 +88,9 @@ public static class Program
 			if (g.GetComponent<SpriteText>()) state["text " + g.name] = g.GetComponent<SpriteText>().Text.Replace("\n", " ");
 			if (g.GetComponent<UISlider>()) state["slider " + g.name] = g.GetComponent<UISlider>().Value.ToString("0.00", CultureInfo.InvariantCulture);
 		}
+		foreach (GameObject g in Host.SceneObjects().Where(o => shown.Contains(o.name))) state["shown " + g.name] = g.active ? "yes" : "no";
+		GameObject track = GameObject.Find("Paidetodos");
+		if (track != null) state["preview pieces"] = track.transform.childCount.ToString();
 		state["coins"] = MainScript.getGrana().ToString();
 		return state;
 	}
