@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -18,13 +19,19 @@ public abstract class GameTest : IDisposable
 	protected GameServer server;
 	TcpListener raw;
 
+	/// <summary>The game's static state as the program starts, restored before each test.</summary>
+	static readonly (FieldInfo field, object value)[] initialStatics = new[] { typeof(MainScript), typeof(LoadingManager), typeof(MenuInicial),
+		typeof(TrackLoad), typeof(NetworkRecords), typeof(TrackEditor), typeof(PistaPlayerEd), typeof(NetworkRecordsView), typeof(HookedViews),
+		typeof(PistasPlayers), typeof(DownloadedTrackLoad) }
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => (f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null))).ToArray();
+
 	protected GameTest()
 	{
 		File.Delete(prefs);
 		Host.Reset(prefs);
-		foreach (Type t in new[] { typeof(MainScript), typeof(LoadingManager), typeof(MenuInicial), typeof(TrackLoad), typeof(NetworkRecords),
-			typeof(TrackEditor), typeof(PistaPlayerEd), typeof(NetworkRecordsView), typeof(HookedViews) })
-			t.TypeInitializer?.Invoke(null, null);
+		foreach (var (field, value) in initialStatics) field.SetValue(null, value is Array a ? a.Clone() : value);
 		BillingService.AnswerPaidForTest(false);
 		BillingService.TakePaid();
 		Scenes.Register();
