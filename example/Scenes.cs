@@ -44,7 +44,7 @@ public static class Scenes
 	}
 
 	/// <summary>Panels under their manager, indices from 1; the first is the initial one.</summary>
-	static void Panels(UIPanelManager manager, params string[] names)
+	public static void Panels(UIPanelManager manager, params string[] names)
 	{
 		for (int i = 0; i < names.Length; i++) Child(manager, names[i]).AddComponent<UIPanel>().index = i + 1;
 		manager.initialPanel = Panel(manager, names[0]);
