@@ -97,8 +97,9 @@ public static class Program
 
 	static void Report(Dictionary<string, string> before)
 	{
-		Console.WriteLine("[" + Application.loadedLevelName + "] " + string.Join(", ", Snapshot().Where(p => p.Key == "panel panelManager").Select(p => p.Value)));
-		foreach (var pair in Snapshot())
+		Dictionary<string, string> now = Snapshot();
+		Console.WriteLine("[" + Application.loadedLevelName + "] " + (now.TryGetValue("panel panelManager", out string panel) ? panel : ""));
+		foreach (var pair in now)
 			if (!before.TryGetValue(pair.Key, out string old) || old != pair.Value)
 				Console.WriteLine("  " + pair.Key + ": " + (old == null ? "" : old + " -> ") + pair.Value);
 	}

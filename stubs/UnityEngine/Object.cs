@@ -38,7 +38,7 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>();
 			GameObject copy = CloneTree(source, map);
 			foreach (var pair in map.ToList())
-				if (pair.Key is MonoBehaviour || pair.Key is Component && !(pair.Key is Transform))
+				if (pair.Key is Component && !(pair.Key is Transform))
 					CopyFields(pair.Key, pair.Value, map);
 			copy.name = source.name + "(Clone)";
 			copy.transform.position = position;
