@@ -53,6 +53,12 @@ public static class Program
 					if (m.transform.Find(rest) != null) m.BringIn(rest);
 				break;
 			case "set": Set(words[1], words.Length > 2 ? words[2] : ""); break;
+			case "touch":
+				Host.mouseButton = true;
+				Host.mousePosition = new Vector3(0, float.Parse(rest, CultureInfo.InvariantCulture), 0);
+				break;
+			case "release": Host.mouseButton = false; break;
+			case "finish": Scenes.Finish(float.Parse(words[1], CultureInfo.InvariantCulture), int.Parse(words[2])); break;
 			case "print":
 				foreach (var pair in Snapshot()) Console.WriteLine("  " + pair.Key + ": " + pair.Value);
 				string prefs = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.json";

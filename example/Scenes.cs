@@ -17,6 +17,7 @@ public static class Scenes
 		Host.scenes["TrackselectionPro"] = () => TrackScene(11, 3);
 		Host.scenes["TrackselectionExtra"] = () => TrackScene(14, 2);
 		Host.scenes["TrackselectionPlayer"] = PlayerTracksScene;
+		foreach (string race in MainScript.cenasGameplay) Host.scenes[race] = RaceScene;
 	}
 
 	/// <summary>Adds a script on its own object and fills each of its public object fields left
@@ -172,5 +173,33 @@ public static class Scenes
 		p.centro.name = "pivot";
 		Child(p.centro, "camera").AddComponent<Camera>();
 		p.GeraPista = true;
+	}
+
+	/// <summary>The race HUD's scene. The race itself is not here: the host stands in for it with
+	/// the touch the throttle follows and with Finish.</summary>
+	static void RaceScene()
+	{
+		HUDController hud = Script<HUDController>("HUD");
+		hud.PlayerStatus.IADATA = new GameObject("IA");
+		Panels(hud.manager, "TELA CORRIDA", "TELA PAUSE", "TELA PODIUM");
+		var earned = new GameObject("ganhos");
+		foreach (SpriteText coins in new[] { hud.moedasGanhasPosicao, hud.moedasGanhasRecord, hud.moedasGanhasTotal }) coins.transform.parent = earned.transform;
+		UIRadioBtn[] cams = Radios("cam", 3);
+		for (int i = 0; i < cams.Length; i++) cams[i].methodToInvoke = "ChangeCam" + i;
+		var records = new GameObject("records").AddComponent<NetworkRecords>();
+		records.botoes = new[] { new GameObject("recordBtn") };
+		records.botoes[0].active = false;
+	}
+
+	/// <summary>The race reaches its end, as the race's timer and camera would: its best lap and
+	/// place, and the camera's finish view.</summary>
+	public static void Finish(float bestLap, int place)
+	{
+		foreach (OficialTimer timer in Object.FindObjectsOfType(typeof(OficialTimer)))
+		{
+			timer.BestLapTime = bestLap;
+			timer.position = place;
+		}
+		foreach (FolowCar cam in Object.FindObjectsOfType(typeof(FolowCar))) cam.cameran = 3;
 	}
 }

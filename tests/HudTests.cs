@@ -2,40 +2,15 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The race HUD, on race scenes the tests add to the host's table.</summary>
+/// <summary>The race HUD, on the host's race scenes.</summary>
 public class HudTests : GameTest
 {
-	HUDController hud;
+	static HUDController hud { get { return Find<HUDController>(); } }
 
-	public HudTests()
-	{
-		foreach (string scene in new[] { "Pista05", "Pista13", "Pista15", "PistaPlayer" }) Host.scenes[scene] = BuildRace;
-	}
-
-	void BuildRace()
-	{
-		hud = Scenes.Script<HUDController>("HUD");
-		hud.PlayerStatus.IADATA = new GameObject("IA");
-		Scenes.Panels(hud.manager, "TELA CORRIDA", "TELA PAUSE", "TELA PODIUM");
-		hud.moedasGanhasTotal.transform.parent = new GameObject("ganhos").transform;
-		var cams = new GameObject("cams");
-		for (int i = 0; i < 3; i++)
-		{
-			var radio = new GameObject("cam" + i).AddComponent<UIRadioBtn>();
-			radio.methodToInvoke = "ChangeCam" + i;
-			radio.transform.parent = cams.transform;
-		}
-		var records = new GameObject("records").AddComponent<NetworkRecords>();
-		records.botoes = new[] { new GameObject("recordBtn") };
-		records.botoes[0].active = false;
-	}
-
-	void Finish(string scene, float bestLap, int position)
+	static void Finish(string scene, float bestLap, int position)
 	{
 		Load(scene);
-		hud.PlayerStatus.BestLapTime = bestLap;
-		hud.PlayerStatus.position = position;
-		hud.cam.cameran = 3;
+		Scenes.Finish(bestLap, position);
 		Host.Frame();
 	}
 
