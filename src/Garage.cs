@@ -416,7 +416,7 @@ string painelAnterior;
     void BuyCarro()
     {
         int carro = carpanel.CurrentPanel.index - 1;
-        if (MainScript.Carenagem[carro])
+        if (MainScript.Carenagem[carro] || carro > 15)
         {
             return;
         }

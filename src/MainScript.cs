@@ -33,7 +33,8 @@ public class MainScript {
 	public static int[] Colocacoes = new int[17];
 	public static float[] MelhoresTempos = new float[17];
 	
-	// Cars 0 to 19, then the special offer cars read from 15 + offer id.
+	// Cars 0 to 19: special car n is 15 + n (16 to 19), as PreMenu reads specialCarsStartIndex +
+	// offer id; 25 flags.
 	public static bool[] Carenagem = new bool[25];
 	public static bool[] Chassi = new bool[6];
 	public static bool[] Motor = new bool[6];

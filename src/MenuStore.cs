@@ -52,14 +52,24 @@ public class MenuStore : MonoBehaviour {
 			} else if(item == ItemToBuy.UnlockAdvancedLevel) {
 				MainScript.UnlockedAdvancedLevel = 1;
 				PlayerPrefs.SetInt("UnlockAdvancedLevel", 1);
+				MenuCheckUnlocks();
 			} else if(item == ItemToBuy.UnlockProLevel) {
 				MainScript.UnlockedProLevel = 1;
 				PlayerPrefs.SetInt("UnlockProLevel", 1);
+				MenuCheckUnlocks();
 			} else if(item >= ItemToBuy.SpecialCar1) {
 				// Special car n is the car whose stats PreMenu shows for offer n.
 				MainScript.Carenagem[15 + (int)item - 9] = true;
 				PlayerPrefsX.SetBoolArray("Carenagem", MainScript.Carenagem);
 			}
 		}
+	}
+	
+	/// <summary>
+	/// In the menu, its lock images go at once.
+	/// </summary>
+	void MenuCheckUnlocks() {
+		foreach(MenuInicial menu in (MenuInicial[])FindObjectsOfType(typeof(MenuInicial)))
+			menu.SendMessage("CheckUnlocks");
 	}
 }

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The car. Start replaces the shadow prefab with its instance.
+/// The car. Awake replaces the shadow prefab with its instance: Awake runs for a disabled script
+/// too, and RecordViewer disables the car as soon as it is made.
 /// </summary>
 public class acelera : MonoBehaviour {
 	
@@ -21,7 +22,7 @@ public class acelera : MonoBehaviour {
 	
 	private GameObject rodasMontadas;
 	
-	void Start () {
+	void Awake () {
 		if(sombra) sombra = (GameObject)Instantiate(sombra, transform.position, Quaternion.identity);
 	}
 	

@@ -36,7 +36,7 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void WithoutEnoughCoinsNoMoneyShowsAndBackBReturns()
+	public void WithoutEnoughCoinsNoMoneyShowsAndBackBReturnsAndSpecialCarsAreNotSoldHere()
 	{
 		Garage garage = LoadGarage(100);
 		garage.panelManager.BringIn("CARS");
@@ -45,6 +45,9 @@ public class GarageTests : GameTest
 		Assert.Equal(("NO MONEY", 100u, false), (garage.panelManager.CurrentPanel.name, MainScript.getGrana(), MainScript.Carenagem[3]));
 		garage.BackB();
 		Assert.Equal("CARS", garage.panelManager.CurrentPanel.name);
+		garage.carpanel.BringIn("CAR 17");
+		Press(garage, "BuyCarro");
+		Assert.Equal(("CARS", 100u, false), (garage.panelManager.CurrentPanel.name, MainScript.getGrana(), MainScript.Carenagem[16]));
 	}
 
 	[Fact]

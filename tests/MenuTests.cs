@@ -100,7 +100,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void LockedCategoriesOpenTheBuyingNotificationAndStayLockedWhileUnpaid()
+	public void LockedCategoriesOpenTheBuyingNotificationAndStayLockedWhileUnpaidThenOpenOncePaid()
 	{
 		MenuInicial menu = LoadMenu();
 		menu.Advanced();
@@ -111,6 +111,11 @@ public class MenuTests : GameTest
 		Assert.Equal(("BUYING NOTIFICATION", 0, 0), (menu.panelManager.CurrentPanel.name, MainScript.UnlockedAdvancedLevel, MainScript.UnlockedProLevel));
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(GameObject.Find("lockAdvanced"));
+
+		BillingService.AnswerPaidForTest(true);
+		menu.Advanced();
+		Host.Frame();
+		Assert.Null(GameObject.Find("lockAdvanced"));
 	}
 
 	[Fact]

@@ -85,6 +85,23 @@ public class PreMenuTests : GameTest
 	}
 
 	[Fact]
+	public void AnOfferWithNoCarLogsItsErrorTheScreenStaysAndSkipGoesOn()
+	{
+		string data = Path.Combine(System.AppContext.BaseDirectory, "unknown-offer.json");
+		File.WriteAllText(data, "{\"offers\":[{\"idSpecialOffer\":\"7\",\"description\":\"X\"},{\"idSpecialOffer\":\"5\",\"description\":\"COINS\"}],\"redeemCodes\":[]}");
+		SeenNews();
+		StartServer(data);
+		Load("PreMenu");
+		PreMenu pre = Find<PreMenu>();
+		Until(() => pre.panelManager.CurrentPanel.name == "FEATURED OFFER");
+		Host.Run(0.2f);
+		Assert.Equal("FEATURED OFFER", pre.panelManager.CurrentPanel.name);
+		Press(pre, "SkipCarOffer");
+		Host.Frame();
+		Assert.Equal(("COINS OFFER", "COINS"), (pre.panelManager.CurrentPanel.name, pre.offerDesc2.Text));
+	}
+
+	[Fact]
 	public void AFailedOfferRequestGoesOnToTheMenu()
 	{
 		SeenNews();

@@ -32,14 +32,18 @@ public class RecordAndHelperTests : GameTest
 			Assert.Equal(text + " PLACE", viewer.pos.Text);
 		}
 		Assert.Equal((1f, 0.95f, 0.8f), (viewer.speed.Value, viewer.handling.Value, viewer.grip.Value));
+		Host.Frame();
 		viewer.UpdateRecordInfo(Row("position", "5", "car_id", "5", "chassi_id", "1", "engine_id", "2", "tire_id", "3"));
+		Host.Frame();
 		Assert.Equal(3.5f / 14 + 0.1f, viewer.speed.Value, 4);
+		Assert.Single(Host.SceneObjects(), g => g.name == "Sombra(Clone)");
 		Assert.Equal("Carro 6(Clone)", viewer.carroMontado.name);
 		Assert.Equal(viewer.pontoDoCarro.transform, viewer.carroMontado.transform.parent);
 		Assert.NotNull(viewer.carroMontado.transform.Find("Roda 4(Clone)"));
 		Assert.True(viewer.back());
 		Host.Frame();
 		Assert.Null(GameObject.Find("Carro 6(Clone)"));
+		Assert.Null(GameObject.Find("Sombra(Clone)"));
 	}
 
 	static T Helper<T>() where T : MonoBehaviour { return new GameObject(typeof(T).Name).AddComponent<T>(); }

@@ -221,7 +221,7 @@ namespace UnityEngine
 			}
 			if (m == null) return;
 			try { m.Invoke(this, null); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 		}
 
 		/// <summary>Runs to the first yield now; null resumes next frame, WaitForEndOfFrame at the

@@ -1,6 +1,7 @@
 // Stand-in for the game engine's WWW and WWWForm: real HTTP in the background, always to the
 // server that the setting WWW_SERVER names (it replaces the URL's scheme and host). Without the
-// setting a request fails at once, as with no connection: nothing leaves this machine.
+// setting a request fails at once, as with no connection: nothing leaves this machine. No proxy
+// and no redirects, so no request goes anywhere else.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -13,7 +14,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient();
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = false });
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		string _error;
