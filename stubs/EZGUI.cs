@@ -24,12 +24,8 @@ public class UIButton : MonoBehaviour
 	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
 	public CONTROL_STATE controlState { get; private set; }
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
-	public string methodToInvoke;
-	public MonoBehaviour scriptWithMethodToInvoke;
 
 	public void SetControlState(CONTROL_STATE state) { controlState = state; }
-	/// <summary>A press sends methodToInvoke to the script's object.</summary>
-	public void Press() { if (scriptWithMethodToInvoke) scriptWithMethodToInvoke.SendMessage(methodToInvoke); }
 }
 
 public class UIBtnChangePanel : UIButton { }

@@ -8,7 +8,7 @@ using System.Text;
 namespace UnityEngine
 {
 	public enum TextureFormat { RGB24, ARGB32 }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum RigidbodyInterpolation { None }
 
 	public class Texture2D : Object
 	{

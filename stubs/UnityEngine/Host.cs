@@ -20,13 +20,12 @@ namespace UnityEngine
 		public static float step = 1 / 30f;
 		public static bool online = true, quit, mouseButton;
 		public static Vector3 mousePosition;
-		public static readonly List<string> openedURLs = new List<string>();
 
 		/// <summary>Empties the scene and starts over with the PlayerPrefs kept in prefsFile.</summary>
 		public static void Reset(string prefsFile)
 		{
 			foreach (GameObject g in objects.ToList()) g.DestroyNow();
-			nextFrame.Clear(); endOfFrame.Clear(); keysDown.Clear(); openedURLs.Clear();
+			nextFrame.Clear(); endOfFrame.Clear(); keysDown.Clear();
 			pendingLevel = null; online = true; quit = false; mouseButton = false;
 			Time.timeScale = 1; Time.time = Time.timeSinceLevelLoad = 0;
 			Application.loadedLevelName = "";
@@ -150,7 +149,7 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Host.RequestLoad(name); }
 		public static void LoadLevel(int index) { Host.RequestLoad(Host.scenes.Keys.ElementAt(index)); }
 		public static void Quit() { Host.quit = true; Debug.Log("Application.Quit"); }
-		public static void OpenURL(string url) { Host.openedURLs.Add(url); Debug.Log("OpenURL " + url); }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	public static class Debug
@@ -166,7 +165,7 @@ namespace UnityEngine
 			System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, Android, IPhonePlayer }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum KeyCode { None, Escape, Return, Space }
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum KeyCode { Escape }
 }

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -50,7 +49,6 @@ namespace UnityEngine
 		public bool isDone { get { return done; } }
 		public string error { get { return done ? _error : null; } }
 		public byte[] bytes { get { return done ? _bytes : new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public void Dispose() { cancel.Cancel(); }
 
 		/// <summary>Query-value escaping, spaces as '+'.</summary>
