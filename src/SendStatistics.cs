@@ -12,7 +12,7 @@ public class SendStatistics {
 		else																form.AddField("platform", "UnityEditor");
 		
 		form.AddField("identifier", SystemInfo.deviceUniqueIdentifier);
-		form.AddField("scene_item",  WWW.EscapeURL(str));
+		form.AddField("scene_item",  str);
 		toPost = new WWW("http://www.evvivia.com/games/htr/statistics.php", form);
 	}
 }

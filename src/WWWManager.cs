@@ -55,7 +55,7 @@ public class WWWManager
 	public void AddField(string field, string value)
 	{
 		if (_form!=null)
-			_form.AddField(field, WWW.EscapeURL(value));
+			_form.AddField(field, value);
 		else
 		{
 			int index = _url.IndexOf("?");
@@ -70,8 +70,8 @@ public class WWWManager
 	}
 	public void AddField(string field, int value)
 	{
-		// The number is escaped here and again in the string overload; for plain digits both
-		// escapes leave it unchanged.
+		// The number is escaped here and again for a query in the string overload; for plain
+		// digits both escapes leave it unchanged.
 		AddField(field, WWW.EscapeURL(value.ToString()));
 	}
 	public void AddBinaryField(string field, byte[] contents, string fileName, string mimeType)

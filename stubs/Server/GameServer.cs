@@ -177,7 +177,7 @@ public class GameServer : IDisposable
 		};
 	}
 
-	/// <summary>The form's fields, each unescaped once more (the game escapes values before the form does).</summary>
+	/// <summary>The form's fields and the query's.</summary>
 	static Request Read(HttpListenerRequest http)
 	{
 		var r = new Request();
@@ -211,10 +211,10 @@ public class GameServer : IDisposable
 		return r;
 	}
 
-	static void Add(Request r, string name, string escapedValue)
+	static void Add(Request r, string name, string value)
 	{
 		if (!r.fields.ContainsKey(name)) r.fields[name] = new List<string>();
-		r.fields[name].Add(WebUtility.UrlDecode(escapedValue));
+		r.fields[name].Add(value);
 	}
 
 	static void Send(HttpListenerContext context, int status, byte[] body, string type)
