@@ -197,8 +197,7 @@ public class Record
 	
 	public GameObject GetCarGameObject()
 	{
-		// Shares mCarGameObject with GetCarIconeGameObject, so whichever getter runs first decides
-		// what this one returns.
+		// Loaded once and cached; GetCarIconeGameObject puts the model back after using the field.
 		if(this.mCarGameObject == null && this.mCarId >= 0)
 		{
 			switch(this.mCarId)
@@ -236,7 +235,9 @@ public class Record
 	
 	public GameObject GetCarIconeGameObject()
 	{
-		// Reloads on every call, with no cache check, and overwrites mCarGameObject with the icon.
+		// Reloads on every call, with no cache check; the icon goes through mCarGameObject, and the
+		// cached model is put back before returning.
+		GameObject model = this.mCarGameObject;
 		if(this.mCarId >= 0)
 		{
 			// This order of ids differs from the model table above: id 1 gives the trotter icon
@@ -286,7 +287,9 @@ public class Record
 			}
 		}
 		
-		return this.mCarGameObject;
+		GameObject icone = this.mCarGameObject;
+		this.mCarGameObject = model;
+		return icone;
 	}
 	
 	

@@ -19,6 +19,11 @@ public class RecordAndHelperTests : GameTest
 		Assert.Equal(12, Row("car_name", "unknown").GetCarId());
 		Assert.Equal(12, Row("car_id", "30").GetCarId());
 		Assert.False(Row("player", "2").IsPlayer());
+		Record car = Row("car_id", "1");
+		Assert.Equal("icones carros/icone trotter", car.GetCarIconeGameObject().name);
+		Assert.Equal("cars/Model/luxeMODEL", car.GetCarGameObject().name);
+		Assert.Equal("icones carros/icone trotter", car.GetCarIconeGameObject().name);
+		Assert.Equal("cars/Model/luxeMODEL", car.GetCarGameObject().name);
 	}
 
 	[Fact]
