@@ -56,7 +56,7 @@ public class TrackLoad : MonoBehaviour {
 		setaNext = setas.transform.FindChild("next").gameObject;
 		setaPrev = setas.transform.FindChild("prev").gameObject;
 		
-		if(bestTime) bestTime.Text = HTRUtils.FmtTime(MainScript.MelhoresTempos[dificuldadeindexajust]);
+		if(bestTime) bestTime.Text = HTRUtils.FmtTime(MainScript.MelhoresTempos[dificuldadeindexajust + numerodapista]);
 		
 		if(numerodapista == 0) {
 			setaPrev.SetActiveRecursively(false);
@@ -72,7 +72,7 @@ public class TrackLoad : MonoBehaviour {
 			paidasMoedas.gameObject.SetActiveRecursively(false);
 			paidasMoedas.gameObject.active = true;
 			
-			int pos = MainScript.Colocacoes[dificuldadeindexajust]-1;
+			int pos = MainScript.Colocacoes[dificuldadeindexajust + numerodapista]-1;
 			moedas[pos < 0 ? 3 : pos].active = true;
 		}
 
@@ -97,10 +97,10 @@ public class TrackLoad : MonoBehaviour {
 			else if(dificuldadeindexajust == 11 && MainScript.UnlockedProLevel == 1) pistaDesbloqueada[0] = true;
 		}
 	
-		botaoRace.SetActiveRecursively(pistaDesbloqueada[0]);
+		botaoRace.SetActiveRecursively(pistaDesbloqueada[numerodapista]);
 		
 		if(lockedText){
-			lockedText.SetActiveRecursively( !pistaDesbloqueada[0] );
+			lockedText.SetActiveRecursively( !pistaDesbloqueada[numerodapista] );
 		}
 	}
 	
@@ -161,9 +161,8 @@ public class TrackLoad : MonoBehaviour {
 		}
 			transform.position = positione;
 			transform.rotation = rotatione;
+			pecascolocadas[i].transform.parent = Paidetodos.transform;
 		}
-
-		pecascolocadas[i].transform.parent = Paidetodos.transform;
 	}
 	
 	centro.position = new Vector3((maiorx + menorx)/2, 0, (maiorz + menorz)/2);
@@ -202,6 +201,7 @@ public class TrackLoad : MonoBehaviour {
 	CarregaPista = false;
 		if (PlayerPrefs.HasKey(Pistanome)){
 		pistavec = PlayerPrefsX.GetIntArray(Pistanome);
+		Pistas[numerodapista] = HTRUtils.IntArrayToString(pistavec);
 		}
 	}
 
