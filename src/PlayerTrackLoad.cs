@@ -162,9 +162,9 @@ public class PlayerTrackLoad : MonoBehaviour {
 			bestTime.Text = HTRUtils.FmtTime(Pistas[0].BestLap);
 		}
 		
-		MudarLayout();
-		// Count 1 means no tracks exist, or only the EMPTY entry, so there is nothing to step to.
-		if(Pistas.Count == 1) setaNext.SetActiveRecursively(false);
+		if(Pistas.Count > 0) MudarLayout();
+		// Count 1 or less means one track at most, or only the EMPTY entry, so there is nothing to step to.
+		if(Pistas.Count <= 1) setaNext.SetActiveRecursively(false);
 	}
 	
 	/// <summary>
@@ -189,8 +189,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 			Paidetodos = new GameObject("Paidetodos");
 		}
 		
-		// A null design is the EMPTY entry: reset the placement and build nothing.
-		if(Pistas[indicedaspistas].TrackDesign == null) {
+		// No entry, or a null design (the EMPTY entry): reset the placement and build nothing.
+		if(Pistas.Count == 0 || Pistas[indicedaspistas].TrackDesign == null) {
 			positione = Vector3.zero;
 			rotatione = Quaternion.Euler(Vector3.zero);
 			return;
@@ -243,8 +243,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 				
 				this.transform.position = positione;
 				this.transform.rotation = rotatione;
+				pecascolocadas[i].transform.parent = Paidetodos.transform;
 			}
-			pecascolocadas[i].transform.parent = Paidetodos.transform;
 		}
 		
 		centro.position = new Vector3((maiorX+menorX)/2,0,(maiorZ+menorZ)/2);
@@ -283,14 +283,15 @@ public class PlayerTrackLoad : MonoBehaviour {
 	void GravaPistaF () {
 		GravaPista = false;
 		
-		PlayerPrefsX.SetIntArray(Pistas[0].TrackName, pistavec);
+		PlayerPrefsX.SetIntArray(Pistas[numerodapista].TrackName, pistavec);
 	}
 	
 	void CarregaPistaF () {
 		CarregaPista = false;
 		
-		if( PlayerPrefs.HasKey(Pistas[0].TrackName) ){
-			pistavec = PlayerPrefsX.GetIntArray(Pistas[0].TrackName);
+		if( PlayerPrefs.HasKey(Pistas[numerodapista].TrackName) ){
+			pistavec = PlayerPrefsX.GetIntArray(Pistas[numerodapista].TrackName);
+			Pistas[numerodapista].TrackDesign = HTRUtils.IntArrayToString(pistavec);
 		}
 	}
 	
@@ -338,9 +339,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 		Titulo.Text = Pistas[numerodapista].TrackName;
 		
 		if(moedas.Length > 0) {
-			// The EMPTY entry is found by its title text, so a track actually named "EMPTY" would
-			// get the same layout.
-			bool isEmptyTrack = Titulo.Text == "EMPTY";
+			// The EMPTY entry is the one with no design, as in GeraPistaM.
+			bool isEmptyTrack = Pistas[numerodapista].TrackDesign == null;
 			Titulo.transform.gameObject.SetActiveRecursively(!isEmptyTrack);
 			emptyText.SetActiveRecursively(isEmptyTrack);
 			botaoRace.SetActiveRecursively(!isEmptyTrack);

@@ -63,16 +63,28 @@ public class TrackSelectionTests : GameTest
 		}
 		Assert.Equal(((minX + maxX) / 2, (minZ + maxZ) / 2), (t.centro.position.x, t.centro.position.z));
 		Assert.NotEqual(minX, maxX);
+
+		PlayerPrefsX.SetIntArray(t.Pistanome, new[] { 0, 0, 10 });
+		t.CarregaPista = true;
+		Host.Frame();
+		Assert.Equal(new[] { 0, 0, 10 }, t.pistavec);
+		Assert.Equal(3, t.Paidetodos.transform.childCount);
 	}
 
 	[Fact]
 	public void RunViewRecordsAndBackSetTheHandOffs()
 	{
+		MainScript.Colocacoes[5] = 1;
+		MainScript.MelhoresTempos[7] = 83.456f;
 		TrackLoad t = LoadCategory("TrackselectionAdvanced", 6);
 		Press(t, "next");
 		Host.Frame();
 		Press(t, "ViewRecords");
 		Assert.Equal(("Pista07", null, "Records"), (NetworkRecordsView.trackName, NetworkRecordsView.bestLap, LoadingManager.nextLevel));
+		Host.Frame();
+		t = LoadCategory("TrackselectionAdvanced", 6);
+		Assert.True(!Shown("botaoRace") && Shown("lockedText") && Shown("prev"));
+		Assert.Equal("1:23.45", t.bestTime.Text);
 		Press(t, "run");
 		Assert.Equal(("Pista07", 0), (LoadingManager.nextLevel, TrackLoad.numerodapista));
 		Escape();
@@ -115,6 +127,29 @@ public class TrackSelectionTests : GameTest
 		Assert.Equal(("Old", true, "PistaPlayer"), (PistaPlayerEd.customTrackInfo.TrackName, MainScript.isCustomTrack, LoadingManager.nextLevel));
 		Press(p, "Create");
 		Assert.Equal((null, null, "Editor"), (TrackEditor.Pistanome, TrackEditor.PistaInfo, LoadingManager.nextLevel));
+	}
+
+	[Fact]
+	public void APieceWithoutAPrefabIsSkippedAndAnEmptyRecordsListStartsWithNoTrack()
+	{
+		PlayerPrefsX.SetStringArray("pistaNomes", new[] { "Gap" });
+		PlayerPrefsX.SetStringArray("Gap_trackInfo", new CustomTrackInfo { TrackName = "Gap", TrackDesign = "0,3,1,10", IsClosed = true }.ToStringArray());
+		Host.LoadNow("TrackselectionPlayer");
+		PlayerTrackLoad p = Find<PlayerTrackLoad>();
+		p.pecas[3] = null;
+		Host.Frame();
+		Assert.Equal(3, p.Paidetodos.transform.childCount);
+
+		var errors = new System.IO.StringWriter();
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.Console.SetError(errors);
+		PlayerPrefs.DeleteAll();
+		Host.LoadNow("TrackselectionPlayer");
+		Find<PlayerTrackLoad>().moedas = new GameObject[0];
+		Host.Run(0.1f);
+		System.Console.SetError(stderr);
+		Assert.Equal("", errors.ToString());
+		Assert.False(Shown("next"));
 	}
 
 	[Fact]
