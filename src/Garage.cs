@@ -415,7 +415,7 @@ string painelAnterior;
 
     void BuyCarro()
     {
-        int carro = carpanel.CurrentPanel.index - 1;
+        int carro = carpanel.CurrentPanel.index < 17 ? carpanel.CurrentPanel.index - 1 : ArrumaPaineisCarros.carenagemID[carpanel.CurrentPanel.index - 17] - 1;
         if (MainScript.Carenagem[carro] || carro > 15)
         {
             return;
