@@ -20,7 +20,7 @@ public class MessageJSON : System.ICloneable {
 		return msgCloned;
 	}
 
-	public string ToString() {
+	public override string ToString() {
 		return "error = "	+ error + "; " + 
 				userName + 
 				"; product = " + product +

@@ -64,7 +64,6 @@ public class RedeemCode : RedeemManager {
 				if(msg != null && msg.msgError != null) responseMsg.Text = msg.msgError.ToUpper();
 				else 									responseMsg.Text = "AN ERROR OCURRED.\nPLEASE TRY AGAIN.";
 				
-				responseMsg.Text ="AN ERROR OCURRED.\nPLEASE TRY AGAIN.";
 				panelManager.BringIn("EARNED COINS");
 			}
 			requestSent_confirmDone = false;

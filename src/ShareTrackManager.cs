@@ -150,6 +150,7 @@ public class ShareTrackManager : ServerManager
 			Debug.Log("not implemented");
 			break;
 		}
+		Destroy(oldTexture);
 		return newTexture;
 	}
 	
