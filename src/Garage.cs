@@ -423,7 +423,7 @@ string painelAnterior;
         // The comparison uses the real price, with the offset removed.
         if (MainScript.getGrana() >= (precoCarros[carro] - camuflagemPreco))
         {
-            MainScript.subFromGrana((uint)(precoCarros[carro] - camuflagemPreco));
+            MainScript.subFromGrana(precoCarros[carro] - camuflagemPreco);
             MainScript.Carenagem[carro] = true;
         }
         else
@@ -442,7 +442,7 @@ string painelAnterior;
         }
         if (MainScript.getGrana() >= (precoOutros[chassi] - camuflagemPreco))
         {
-            MainScript.subFromGrana((uint)(precoOutros[chassi] - camuflagemPreco));
+            MainScript.subFromGrana(precoOutros[chassi] - camuflagemPreco);
             MainScript.Chassi[chassi] = true;
         }
         else
@@ -460,7 +460,7 @@ string painelAnterior;
         }
         if (MainScript.getGrana() >= (precoOutros[motor] - camuflagemPreco))
         {
-            MainScript.subFromGrana((uint)(precoOutros[motor] - camuflagemPreco));
+            MainScript.subFromGrana(precoOutros[motor] - camuflagemPreco);
             MainScript.Motor[motor] = true;
         }
         else
@@ -478,7 +478,7 @@ string painelAnterior;
         }
         if (MainScript.getGrana() >= (precoOutros[roda] - camuflagemPreco))
         {
-            MainScript.subFromGrana((uint)(precoOutros[roda] - camuflagemPreco));
+            MainScript.subFromGrana(precoOutros[roda] - camuflagemPreco);
             MainScript.Roda[roda] = true;
         }
         else

@@ -78,11 +78,7 @@ public class PlayerTrackLoad : MonoBehaviour {
 	}	
 	
 	public bool isTrackRotating(){
-		bool isTrue = true;
-		if (rotacionarPivot == isTrue)
-			return true;
-		return false;
-		
+		return rotacionarPivot;
 	}
 
 	public void setTrackRotating(bool state){

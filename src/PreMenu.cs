@@ -442,8 +442,7 @@ public class PreMenu : MonoBehaviour
 		// it skips to the next one.
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
-			string s = panelManager.CurrentPanel.name; 
-			switch(s)
+			switch(panelManager.CurrentPanel.name)
 			{
 				case "BUYING NOTIFICATION":
 				case "FEATURED WARN":
@@ -565,7 +564,7 @@ public class PreMenu : MonoBehaviour
 		
 		if (message != null) {
 			if(message is SpecialOfferMessageJSON){
-				teste += "; message = " + ((SpecialOfferMessageJSON) message).ToString();
+				teste += "; message = " + message.ToString();
 			}
 			else{
 				teste += "message = " + message.ToString();

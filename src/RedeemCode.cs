@@ -106,7 +106,7 @@ public class RedeemCode : RedeemManager {
 				bool retProcessItem = ProcessItem( itemToBuy );
 				
 				if(retProcessItem == true){
-					RequestRedeemDone((string)redeemField.Text);
+					RequestRedeemDone(redeemField.Text);
 					requestSent_confirmDone = true;
 				}else{
 					requestSent_confirmDone = false;

@@ -102,8 +102,8 @@ public class ShareTrackManager : ServerManager
 			
 			// Source pixels per target pixel; a 1024-wide screen scaled to 257 gives a step of
 			// about 3.98.
-			float stepX = (float)oldTexture.width/(float)width;
-			float stepY = (float)oldTexture.height/(float)height;
+			float stepX = (float)oldTexture.width/width;
+			float stepY = (float)oldTexture.height/height;
 			
 			for (int ix = 0; ix < width; ix++)
 		    {
