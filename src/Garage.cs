@@ -163,9 +163,9 @@ string painelAnterior;
         // Stat bars start from the equipped parts. The open shop panel then overrides one of them,
         // so the bars preview the item being browsed.
         float roda = MainScript.Equipamentos[4];
-        float motor = MainScript.Equipamentos[1];
+        float chassi = MainScript.Equipamentos[1];
         float carro = MainScript.Equipamentos[0];
-        float motorIndex = MainScript.Equipamentos[8];
+        float motor = MainScript.Equipamentos[8];
         switch (panelManager.CurrentPanel.index)
         {
             case 2:
@@ -177,10 +177,10 @@ string painelAnterior;
                     carro = ArrumaPaineisCarros.carenagemID[carpanel.CurrentPanel.index - 17] - 1;
                 break;
             case 3:
-                motor = chassipanel.CurrentPanel.index - 1;
+                chassi = chassipanel.CurrentPanel.index - 1;
                 break;
             case 4:
-                motorIndex = motorpanel.CurrentPanel.index - 1;
+                motor = motorpanel.CurrentPanel.index - 1;
                 break;
             case 5:
                 roda = wheelpanel.CurrentPanel.index - 1;
@@ -209,11 +209,11 @@ string painelAnterior;
         else
         {
             // With everything at 0 this gives (1/10)/1.4 ≈ 0.071. Each car step adds 0.02.
-            speed.Value = ((1.0f + (motor / 2f) + motorIndex) / 10f) / 1.4f + (carro / 50f);
-            handling.Value =  ((1.0f + (motor) + (motorIndex / 2f)) / 10f) / 1.4f + (carro / 50f);
-            // Equipamentos[5] and [6] are ints, so /2 drops the remainder. For example motor 1 and
+            speed.Value = ((1.0f + (chassi / 2f) + motor) / 10f) / 1.4f + (carro / 50f);
+            handling.Value =  ((1.0f + (chassi) + (motor / 2f)) / 10f) / 1.4f + (carro / 50f);
+            // Equipamentos[5] and [6] are ints, so /2 drops the remainder. For example chassis 1 and
             // wheel 2 give (1+1+4)/18 ≈ 0.33.
-            grip.Value = (1.0f + motor + roda + roda + MainScript.Equipamentos[5] / 2 + MainScript.Equipamentos[6] / 2) / 18.0f;
+            grip.Value = (1.0f + chassi + roda + roda + MainScript.Equipamentos[5] / 2 + MainScript.Equipamentos[6] / 2) / 18.0f;
         }
 
         // Only the first matching branch below acts on Escape, because each branch clears voltar

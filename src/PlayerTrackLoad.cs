@@ -112,18 +112,18 @@ public class PlayerTrackLoad : MonoBehaviour {
 			paidasMoedas.gameObject.active = true;
 		}
 		
-		string[] namess = PlayerPrefsX.GetStringArray ("pistaNomes", "");
-		for (int i = namess.Length-1; i >= 0; i--) {
-			if (PlayerPrefs.HasKey(namess[i]+"_track")) {
-				int[] array = PlayerPrefsX.GetIntArray(namess[i]+"_track");
+		string[] names = PlayerPrefsX.GetStringArray ("pistaNomes", "");
+		for (int i = names.Length-1; i >= 0; i--) {
+			if (PlayerPrefs.HasKey(names[i]+"_track")) {
+				int[] array = PlayerPrefsX.GetIntArray(names[i]+"_track");
 
 				CustomTrackInfo customTrack = new CustomTrackInfo();
-				customTrack.TrackName = namess[i];
+				customTrack.TrackName = names[i];
 				customTrack.TrackDesign = HTRUtils.IntArrayToString(array);
-				customTrack.BestLap = PlayerPrefs.GetFloat(namess[i]+"_record");
+				customTrack.BestLap = PlayerPrefs.GetFloat(names[i]+"_record");
 				
-				PlayerPrefs.DeleteKey(namess[i]+"_track");
-				PlayerPrefs.DeleteKey(namess[i]+"_record");
+				PlayerPrefs.DeleteKey(names[i]+"_track");
+				PlayerPrefs.DeleteKey(names[i]+"_record");
 				
 				bool isClosed = false;
 				
@@ -135,13 +135,13 @@ public class PlayerTrackLoad : MonoBehaviour {
 					customTrack.IsClosed = true;
 				}
 					
-				PlayerPrefsX.SetStringArray(namess[i]+"_trackInfo", customTrack.ToStringArray());
+				PlayerPrefsX.SetStringArray(names[i]+"_trackInfo", customTrack.ToStringArray());
 				// Only closed tracks are listed; open ones are still written back in the new
 				// format.
 				if(customTrack.IsClosed)
 					Pistas.Add(customTrack);
-			} else if (PlayerPrefs.HasKey(namess[i]+"_trackInfo")) {
-				CustomTrackInfo customTrack = new CustomTrackInfo(PlayerPrefsX.GetStringArray(namess[i]+"_trackInfo"));
+			} else if (PlayerPrefs.HasKey(names[i]+"_trackInfo")) {
+				CustomTrackInfo customTrack = new CustomTrackInfo(PlayerPrefsX.GetStringArray(names[i]+"_trackInfo"));
 				if(customTrack.IsClosed)
 					Pistas.Add(customTrack);
 			}

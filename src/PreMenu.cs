@@ -192,7 +192,7 @@ public class PreMenu : MonoBehaviour
 		}
 		#endregion
 		
-		#region Coloca??es
+		#region Colocações
 		if (PlayerPrefs.HasKey("Colocacoes"))
 			MainScript.Colocacoes = PlayerPrefsX.GetIntArray("Colocacoes");
 		else

@@ -58,33 +58,33 @@ public class RecordViewer : MonoBehaviour {
 			break;
 		}
 
-		float V = record.GetTireId();
-		float ch = record.GetChassiId();
-		float C = record.GetCarId();
-		float E = record.GetEngineId();
+		float roda = record.GetTireId();
+		float chassi = record.GetChassiId();
+		float carro = record.GetCarId();
+		float motor = record.GetEngineId();
 
-		if (C == 19){
+		if (carro == 19){
 			speed.Value = 1.0f;
 			handling.Value = 0.95f;
 			grip.Value = 0.8f;
 		}
 
-		else if (C == 18){
+		else if (carro == 18){
 			speed.Value = 0.95f;
 			handling.Value = 0.9f;
 			grip.Value = 0.9f;
 		}
 
-		else if (C == 17 || C == 16){
+		else if (carro == 17 || carro == 16){
 			speed.Value = 0.85f;
 			handling.Value = 0.8f;
 			grip.Value = 1f;
 		}
 
 		else {	
-			speed.Value = (1 + ch / 2 + E) / 10 / 1.4f + C / 50;
-			handling.Value = (1 + ch + E/2) / 10 / 1.4f + C / 50;
-			grip.Value = (1 + ch + V + V + MainScript.Equipamentos[5]/2 + MainScript.Equipamentos[6]/2) / 18;
+			speed.Value = (1 + chassi / 2 + motor) / 10 / 1.4f + carro / 50;
+			handling.Value = (1 + chassi + motor/2) / 10 / 1.4f + carro / 50;
+			grip.Value = (1 + chassi + roda + roda + MainScript.Equipamentos[5]/2 + MainScript.Equipamentos[6]/2) / 18;
 		}
 
 		IntanciaCar(record.GetCarId(), record.GetTireId());

@@ -86,7 +86,7 @@ public class ShareTrackManager : ServerManager
 		Texture2D newTexture = new Texture2D(width, height);
 		Texture2D oldTexture = (Texture2D)GameObject.Instantiate(tex, Vector3.zero, Quaternion.identity);
 		
-		float fx,fy,distanceX,distanceY,distanceZ,distanceW;
+		float fx,fy,distanceX,distanceY,top,bottom;
 		
 		int x,nx,y,ny;
 		
@@ -130,15 +130,15 @@ public class ShareTrackManager : ServerManager
 		            cBottomLeft = oldTexture.GetPixel(x,ny);
 		            cBottomRight = oldTexture.GetPixel(nx,ny); 
 		            
-		            distanceZ = (distanceX * cTopLeft.b )+ (fx * cTopRight.b);
-		            distanceW = (distanceX * cBottomLeft.b) + (fx * cBottomRight.b);
-		            float b = (distanceY*distanceZ) + (fy*distanceW);
-		            distanceZ = (distanceX * cTopLeft.g )+ (fx * cTopRight.g);
-		            distanceW = (distanceX * cBottomLeft.g) + (fx * cBottomRight.g);
-		            float g = (distanceY*distanceZ) + (fy*distanceW);
-		            distanceZ = (distanceX * cTopLeft.r )+ (fx * cTopRight.r);
-		            distanceW = (distanceX * cBottomLeft.r) + (fx * cBottomRight.r);
-		            float r = (distanceY*distanceZ) + (fy*distanceW);
+		            top = (distanceX * cTopLeft.b )+ (fx * cTopRight.b);
+		            bottom = (distanceX * cBottomLeft.b) + (fx * cBottomRight.b);
+		            float b = (distanceY*top) + (fy*bottom);
+		            top = (distanceX * cTopLeft.g )+ (fx * cTopRight.g);
+		            bottom = (distanceX * cBottomLeft.g) + (fx * cBottomRight.g);
+		            float g = (distanceY*top) + (fy*bottom);
+		            top = (distanceX * cTopLeft.r )+ (fx * cTopRight.r);
+		            bottom = (distanceX * cBottomLeft.r) + (fx * cBottomRight.r);
+		            float r = (distanceY*top) + (fy*bottom);
 		            newTexture.SetPixel(ix,iy, new Color(r,g,b));
 		        }
 		    }
